@@ -1,0 +1,307 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+public class IAPManagerGem : MonoBehaviour, IStoreListener
+{
+    public Text[] arrayCurrencyText;
+    public Text[] arrayPriceText;
+
+    private string[] arrayCurrency;
+
+    private string _Currency;
+    void Start()
+    {
+        for (int i = 0; i < 6; i++)
+        {
+            arrayCurrencyText[i].text = GameSetting.IAP_Currency;
+        }
+        arrayPriceText[0].text = GameSetting.localPriceArray[0];
+        arrayPriceText[1].text = GameSetting.localPriceArray[1];
+        arrayPriceText[2].text = GameSetting.localPriceArray[2];
+        arrayPriceText[3].text = GameSetting.localPriceArray[6];
+        arrayPriceText[4].text = GameSetting.localPriceArray[7];
+        arrayPriceText[5].text = GameSetting.localPriceArray[7];
+    }
+    public static IAPManagerGem instance { get; set; }
+
+    void Awake()
+    {
+        instance = this;
+    }
+
+
+    private List<string> localPriceArray = new List<string>();
+
+    #region InApppurchase
+
+
+    static IStoreController m_StoreController; // The Unity Purchasing system.
+    static IExtensionProvider m_StoreExtensionProvider; // The store-specific Purchasing subsystems.
+
+    public static string kProductIDConsumable = "consumable";
+    public static string kProductIDNonConsumable = "nonconsumable";
+    public static string kProductIDSubscription = "subscription";
+
+    private static string kProductNameAppleSubscription = "com.galnobex.cookingparadise";
+    private static string kProductNameGooglePlaySubscription = "com.galnobex.cookingparadise";
+
+
+    void OnEnable()
+    {
+        m_StoreController = null;
+        InitializePurchasing();
+    }
+
+    public void InitializePurchasing()
+    {
+        if (IsInitialized())
+        {
+            return;
+        }
+
+        var builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
+
+        builder.AddProduct("com.galnobex.cookingparadise.5gems", ProductType.Consumable);
+        builder.AddProduct("com.galnobex.cookingparadise.45gems", ProductType.Consumable);
+        builder.AddProduct("com.galnobex.cookingparadise.100gems", ProductType.Consumable);
+
+        builder.AddProduct("com.galnobex.cookingparadise.kitchenpack", ProductType.Consumable);
+        builder.AddProduct("com.galnobex.cookingparadise.restaurantpack", ProductType.Consumable);
+        builder.AddProduct("com.galnobex.cookingparadise.megachefpack", ProductType.Consumable);
+        builder.AddProduct("com.galnobex.cookingparadise.beginnerpack", ProductType.NonConsumable);
+
+
+        builder.AddProduct (kProductIDSubscription, ProductType.Subscription, new IDs
+			{
+				{ kProductNameAppleSubscription, AppleAppStore.Name },
+				{ kProductNameGooglePlaySubscription, GooglePlay.Name }
+			});
+        UnityPurchasing.Initialize(this, builder);
+    }
+
+
+    private bool IsInitialized()
+    {
+        return m_StoreController != null && m_StoreExtensionProvider != null;
+    }
+
+
+    public void buyIAPs(string name)
+    {
+        SoundManager.instance.SoundButtonClick();
+        switch (EventSystem.current.currentSelectedGameObject.name)
+        {
+            case "5Gems":
+                BuyProductID("com.galnobex.cookingparadise.5gems");
+                break;
+            case "30Gems":
+                BuyProductID("com.galnobex.cookingparadise.45gems");
+                break;
+            case "60Gems":
+                BuyProductID("com.galnobex.cookingparadise.100gems");
+                break;
+
+            case "juniorpack":
+                BuyProductID("com.galnobex.cookingparadise.kitchenpack");
+                break;
+            case "masterpack":
+                BuyProductID("com.galnobex.cookingparadise.restaurantpack");
+                break;
+            case "sounspack":
+                BuyProductID("com.galnobex.cookingparadise.megachefpack");
+                break;
+            case "btnBuyStarterPack":
+                BuyProductID("com.galnobex.cookingparadise.beginnerpack");
+
+                break;
+
+        }
+    }
+
+    public void addCoinGem(string name)
+    {
+        switch (name)
+        {
+            case "com.galnobex.cookingparadise.5gems":
+                GameConstan.AddGem(5);
+                SoundManager.instance.Sound_BuyIAP();
+                break;
+            case "com.galnobex.cookingparadise.45gems":
+                GameConstan.AddGem(45);
+                SoundManager.instance.Sound_BuyIAP();
+                break;
+            case "com.galnobex.cookingparadise.100gems":
+                GameConstan.AddGem(100);
+                SoundManager.instance.Sound_BuyIAP();
+                break;
+
+            case "com.galnobex.cookingparadise.kitchenpack":
+                GameConstan.AddCoin(50000);
+                GameConstan.AddGem(500);
+                SoundManager.instance.Sound_BuyIAP();
+                break;
+            case "com.galnobex.cookingparadise.restaurantpack":
+                GameConstan.AddCoin(100000);
+                GameConstan.AddGem(1000);
+                SoundManager.instance.Sound_BuyIAP();
+                break;
+            case "com.galnobex.cookingparadise.megachefpack":
+                GameConstan.AddCoin(200000);
+                GameConstan.AddGem(1000);
+                SoundManager.instance.Sound_BuyIAP();
+                break;
+
+        }
+        PlayerPrefs.SetInt("buyAnyThing", 1);
+
+
+    }
+    public void BuyProductWithID(string id)
+    {
+        BuyProductID(id);
+    }
+    void BuyProductID(string productId)
+    {
+        if (IsInitialized())
+        {
+            Product product = m_StoreController.products.WithID(productId);
+
+            if (product != null && product.availableToPurchase)
+            {
+                Debug.Log(string.Format("Purchasing product id : '{0}'", product.definition.id));
+                m_StoreController.InitiatePurchase(product);
+            }
+            else
+            {
+                Debug.Log("Product failed");
+            }
+        }
+        else
+        {
+            Debug.Log("Product init failed.");
+        }
+    }
+
+    public void RestorePurchases()
+    {
+        if (!IsInitialized())
+        {
+            Debug.Log("RestorePurchases failed.");
+            return;
+        }
+
+
+        if (Application.platform == RuntimePlatform.IPhonePlayer ||
+            Application.platform == RuntimePlatform.OSXPlayer)
+        {
+            Debug.Log("RestorePurchases starting");
+
+
+            IAppleExtensions apple = m_StoreExtensionProvider.GetExtension<IAppleExtensions>();
+            apple.RestoreTransactions((result) =>
+            {
+                Debug.Log("RestorePurchases continuing: " + result + ". If no further messages, no purchases available to restore.");
+            });
+        }
+        else
+        {
+            Debug.Log("RestorePurchases failed. Not supported on this platform. Current = " + Application.platform);
+        }
+    }
+
+
+    // --- IStoreListener
+    public void OnInitialized(IStoreController controller, IExtensionProvider extensions)
+    {
+        m_StoreController = controller;
+        m_StoreExtensionProvider = extensions;
+        foreach (var item in controller.products.all)
+        {
+            if (item.availableToPurchase)
+            {
+                _Currency = item.metadata.isoCurrencyCode;
+                localPriceArray.Add(item.metadata.localizedPrice.ToString());
+            }
+        }
+        for (int i = 0; i < 6; i++)
+        {
+            arrayCurrencyText[i].text = _Currency;
+        }
+        arrayPriceText[0].text = localPriceArray[0];
+        arrayPriceText[1].text = localPriceArray[1];
+        arrayPriceText[2].text = localPriceArray[2];
+        arrayPriceText[3].text = localPriceArray[3];
+        arrayPriceText[4].text = localPriceArray[4];
+        arrayPriceText[5].text = localPriceArray[5];
+    }
+
+
+    public void OnInitializeFailed(InitializationFailureReason error)
+    {
+        Debug.Log("OnInitializeFailed InitializationFailureReason:" + error);
+    }
+
+    public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs args)
+    {
+        if (String.Equals(args.purchasedProduct.definition.id, "com.galnobex.cookingparadise.5gems", StringComparison.Ordinal))
+        {
+            Debug.Log(string.Format("Success Purchase: Product: '{0}'", args.purchasedProduct.definition.id));
+            addCoinGem("com.galnobex.cookingparadise.5gems");
+        }
+        else if (String.Equals(args.purchasedProduct.definition.id, "com.galnobex.cookingparadise.45gems", StringComparison.Ordinal))
+        {
+            Debug.Log(string.Format("Success Purchase: Product: '{0}'", args.purchasedProduct.definition.id));
+            addCoinGem("com.galnobex.cookingparadise.45gems");
+        }
+        else if (String.Equals(args.purchasedProduct.definition.id, "com.galnobex.cookingparadise.100gems", StringComparison.Ordinal))
+        {
+            Debug.Log(string.Format("Success Purchase: Product: '{0}'", args.purchasedProduct.definition.id));
+            addCoinGem("com.galnobex.cookingparadise.100gems");
+        }
+        else if (String.Equals(args.purchasedProduct.definition.id, "ccom.galnobex.cookingparadise.2500coins", StringComparison.Ordinal))
+        {
+            Debug.Log(string.Format("Success Purchase: Product: '{0}'", args.purchasedProduct.definition.id));
+            addCoinGem("ccom.galnobex.cookingparadise.2500coins");
+        }
+        else if (String.Equals(args.purchasedProduct.definition.id, "com.galnobex.cookingparadise.4500coins", StringComparison.Ordinal))
+        {
+            Debug.Log(string.Format("Success Purchase: Product: '{0}'", args.purchasedProduct.definition.id));
+            addCoinGem("com.galnobex.cookingparadise.4500coins");
+        }
+        else if (String.Equals(args.purchasedProduct.definition.id, "com.galnobex.cookingparadise.10000coins", StringComparison.Ordinal))
+        {
+            Debug.Log(string.Format("Success Purchase: Product: '{0}'", args.purchasedProduct.definition.id));
+            addCoinGem("com.galnobex.cookingparadise.10000coins");
+        }
+        else if (String.Equals(args.purchasedProduct.definition.id, "com.galnobex.cookingparadise.kitchenpack", StringComparison.Ordinal))
+        {
+            Debug.Log(string.Format("Success Purchase: Product: '{0}'", args.purchasedProduct.definition.id));
+            addCoinGem("com.galnobex.cookingparadise.kitchenpack");
+        }
+        else if (String.Equals(args.purchasedProduct.definition.id, "com.galnobex.cookingparadise.restaurantpack", StringComparison.Ordinal))
+        {
+            Debug.Log(string.Format("Success Purchase: Product: '{0}'", args.purchasedProduct.definition.id));
+            addCoinGem("com.galnobex.cookingparadise.restaurantpack");
+        }
+        else if (String.Equals(args.purchasedProduct.definition.id, "com.galnobex.cookingparadise.megachefpack", StringComparison.Ordinal))
+        {
+            Debug.Log(string.Format("Success Purchase: Product: '{0}'", args.purchasedProduct.definition.id));
+            addCoinGem("com.galnobex.cookingparadise.megachefpack");
+        }
+        else
+        {
+            Debug.Log("Error no product !");
+        }
+        return PurchaseProcessingResult.Complete;
+    }
+
+    public void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason)
+    {
+        Debug.Log(string.Format("OnPurchaseFailed: FAIL. Product: '{0}', PurchaseFailureReason: {1}", product.definition.storeSpecificId, failureReason));
+    }
+
+    #endregion
+}

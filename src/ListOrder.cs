@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class ListOrder : MonoBehaviour
+{
+    public GameObject Coins;
+    public int OrderID;
+    public int[] idFood;
+    public bool checkCus;
+    void Awake()
+    {
+        instance = this;
+    }
+    void OnEnable()
+    {
+        checkCus = false;
+    }
+    public static ListOrder instance = null;
+
+
+
+
+}
