@@ -165,7 +165,7 @@ public class IAPManager : MonoBehaviour, IStoreListener
 						GameConstan.AddGem (1000);
 						SoundManager.instance.Sound_BuyIAP ();
 						break;
-				case "btnBuyStarterPack":
+				case "com.cookinggames.cookingparadise.beginnerpack":
 						GameConstan.AddCoin (4000);
 						GameConstan.AddGem (25);
 						PlayerPrefs.SetInt ("is_buy_starter_pack", 1);
@@ -303,6 +303,11 @@ public class IAPManager : MonoBehaviour, IStoreListener
 				{
 						Debug.Log(string.Format("Success Purchase: Product: '{0}'", args.purchasedProduct.definition.id));
 						addCoinGem("com.cookinggames.cookingparadise.megachefpack");
+				}
+				else if (String.Equals(args.purchasedProduct.definition.id, "com.cookinggames.cookingparadise.beginnerpack", StringComparison.Ordinal))
+				{
+						Debug.Log(string.Format("Success Purchase: Product: '{0}'", args.purchasedProduct.definition.id));
+						addCoinGem("com.cookinggames.cookingparadise.beginnerpack");
 				}
 				else
 				{
