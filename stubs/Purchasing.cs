@@ -2,6 +2,7 @@
 // products listed in store-catalog.txt and answers on a later frame, as the real store does. It takes no
 // payment: every purchase is declined, unless a test's own call sets Store.takesPayment.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -20,7 +21,13 @@ namespace UnityEngine.Purchasing
     public enum PurchaseFailureReason { PaymentDeclined }
     public enum InitializationFailureReason { NoProductsAvailable }
 
-    public class IDs : Dictionary<string, string> { }
+    // a product's id at each store
+    public class IDs : IEnumerable
+    {
+        readonly Dictionary<string, string> ids = new Dictionary<string, string>();
+        public void Add(string id, string store) => ids[store] = id;
+        IEnumerator IEnumerable.GetEnumerator() => ids.GetEnumerator();
+    }
 
     public static class AppleAppStore { public const string Name = "AppleAppStore"; }
     public static class GooglePlay { public const string Name = "GooglePlay"; }
