@@ -23,6 +23,7 @@ public class MapTests : SceneTest
 
         Do("wait 0.6");
         Assert.Equal(new[] { "star-level", "tran", "tran" }, new[] { Sprite("Star1"), Sprite("Star2"), Sprite("Star3") });
+        Assert.True(Find("LevelPopup").transform.localPosition.x < 0);
         Do("wait 0.4");
         Assert.Equal(new[] { "star-level", "star-level", "tran" }, new[] { Sprite("Star1"), Sprite("Star2"), Sprite("Star3") });
         Assert.Equal(0, Find("LevelPopup").transform.localPosition.x);

@@ -4,6 +4,13 @@ using Xunit;
 
 public class ShopTests : SceneTest
 {
+    static void AssertStarterPackCredited()
+    {
+        Assert.Equal(4000, Pref("Coin"));
+        Assert.Equal(25, Pref("Gem"));
+        Assert.Equal(1, Pref("is_buy_starter_pack"));
+    }
+
     [Fact]
     public void CoinShopShowsTheStorePricesAndEachPaidPackCreditsItsCoinsAndGems()
     {
@@ -73,9 +80,7 @@ public class ShopTests : SceneTest
         Store.takesPayment = true;
         Do("click WinOffer.buyIAPs btnBuyStarterPack", "wait 0.1");
 
-        Assert.Equal(4000, Pref("Coin"));
-        Assert.Equal(25, Pref("Gem"));
-        Assert.Equal(1, Pref("is_buy_starter_pack"));
+        AssertStarterPackCredited();
         Assert.Null(Find("WinOffer"));
         Assert.True(Find("WinPopup").activeInHierarchy);
         Assert.Equal(0, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
@@ -111,9 +116,7 @@ public class ShopTests : SceneTest
         Store.takesPayment = true;
         Do("click StarterPack.buyIAPs", "wait 0.1");
 
-        Assert.Equal(4000, Pref("Coin"));
-        Assert.Equal(25, Pref("Gem"));
-        Assert.Equal(1, Pref("is_buy_starter_pack"));
+        AssertStarterPackCredited();
         Assert.Null(Find("StarterPack"));
     }
 
