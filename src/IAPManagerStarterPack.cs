@@ -144,7 +144,7 @@ public class IAPManagerStarterPack : MonoBehaviour, IStoreListener
         m_StoreExtensionProvider = extensions;
         foreach (var item in controller.products.all)
         {
-            if (item.availableToPurchase)
+            if (item.availableToPurchase && item.definition.id == "com.galnobex.cookingparadise.beginnerpack")
             {
                 if (startPackPrice)
                 {

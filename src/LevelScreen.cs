@@ -55,7 +55,7 @@ public class LevelScreen : MonoBehaviour
         }
         else
         {
-            lockUpgrade.SetActive(false);
+            lockUpgrade.SetActive(true);
             buttonUpgrade.SetActive(false);
         }
         LeanTween.moveLocalX(this.gameObject, 100, 0.3f).setEase(LeanTweenType.easeInCubic).setOnComplete(() =>
