@@ -15,7 +15,7 @@ public class Immortal : MonoBehaviour
     public static Immortal instance = null;
     void OnEnable()
     {
-        _audioMixed.SetFloat(sound, 0);
+        _audioMixed.SetFloat(sound, unmute);
         instance = this;
         DontDestroyOnLoad(gameObject);
     }
