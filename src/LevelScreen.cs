@@ -171,14 +171,14 @@ public class LevelScreen : MonoBehaviour
             yield return null;
         }
     }
-    public void loadingDay(Transform transform, int timeAnimation, int nextScene)
+    public void loadingDay(Transform parent, int timeAnimation, int nextScene)
     {
         StartCoroutine(LoadNewScene(timeAnimation, nextScene));
-        GameObject gameobject4 = Instantiate(Resources.Load("Loading") as GameObject);
-        gameobject4.transform.SetParent(transform);
-        gameobject4.transform.localPosition = Vector3.zero;
-        gameobject4.transform.localScale = Vector3.one;
-        gameobject4.transform.FindChild("Animlogo").GetComponent<LoadingAnimation>().Animation();
+        GameObject loadingScreen = Instantiate(Resources.Load("Loading") as GameObject);
+        loadingScreen.transform.SetParent(parent);
+        loadingScreen.transform.localPosition = Vector3.zero;
+        loadingScreen.transform.localScale = Vector3.one;
+        loadingScreen.transform.FindChild("Animlogo").GetComponent<LoadingAnimation>().Animation();
     }
     public void Play()
     {
